@@ -41,7 +41,7 @@ public static class Game
 		UnityHost.registerPrefab ("sobj_sphere", sobj ("Untagged"));
 		UnityHost.registerPrefab ("block", g => g.AddComponent<BlockUpdate> ());
 		SceneManager.LoadScene ("game_menu");
-		frames (3);
+		frames (12);
 		return screen ();
 	}
 
@@ -132,7 +132,7 @@ public static class Game
 		default:
 			return help;
 		}
-		frames (3);
+		frames (12);
 		return note;
 	}
 

@@ -1,5 +1,5 @@
-// Stand-in for Photon PUN classic and Photon's game server: one game server in this process, for this one client. Its callbacks
-// come in PhotonNetwork.service, which the host calls each frame. The host also plays the other players (the members in
+// Stand-in for Photon PUN classic and Photon's game server: one game server in this process, for this one client. Its answers
+// come after a network's latency, in PhotonNetwork.service, which the host calls each frame. The host also plays the other players (the members in
 // lowerCamelCase): they join and leave, start the game as master, put their objects in and send their streams.
 using System.Collections.Generic;
 using UnityEngine;
@@ -94,7 +94,8 @@ public static class PhotonNetwork
 	public static bool reachable = true;
 	public static CloudRegionCode region = CloudRegionCode.eu;
 	static List<Room> rooms = new List<Room> ();
-	static List<System.Action> pending = new List<System.Action> ();
+	public static float latency = 0.1f;
+	static List<(float due, System.Action call)> pending = new List<(float, System.Action)> ();
 	static List<GameObject> instantiated = new List<GameObject> ();
 	static int lastID;
 
@@ -109,9 +110,9 @@ public static class PhotonNetwork
 	// callbacks reach every PunBehaviour in the scene
 	static void callback (System.Action<Photon.PunBehaviour> call)
 	{
-		pending.Add (() => {
+		pending.Add ((Time.time + latency, () => {
 			foreach (MonoBehaviour m in UnityHost.behaviours ()) if (m is Photon.PunBehaviour b && b) call (b);
-		});
+		}));
 	}
 
 	public static bool ConnectUsingSettings (string gameVersion)
@@ -120,10 +121,10 @@ public static class PhotonNetwork
 			callback (b => b.OnFailedToConnectToPhoton (DisconnectCause.ExceptionOnConnect));
 			return false;
 		}
-		pending.Add (() => {
+		pending.Add ((Time.time + latency, () => {
 			connected = true;
 			PlayerPrefs.SetString ("PUNCloudBestRegion", region.ToString ());
-		});
+		}));
 		callback (b => b.OnConnectedToMaster ());
 		return true;
 	}
@@ -214,9 +215,9 @@ public static class PhotonNetwork
 	// each frame: the callbacks that came in, then every own view's stream is written and kept as sent
 	public static void service ()
 	{
-		List<System.Action> now = new List<System.Action> (pending);
-		pending.Clear ();
-		foreach (System.Action a in now) a ();
+		List<(float due, System.Action call)> now = pending.FindAll (p => p.due <= Time.time);
+		pending.RemoveAll (p => p.due <= Time.time);
+		foreach ((float due, System.Action call) p in now) p.call ();
 		instantiated.RemoveAll (g => !g);
 		foreach (GameObject g in instantiated) {
 			PhotonView view = g.GetComponent<PhotonView> ();
