@@ -39,7 +39,10 @@ public static class Game
 		UnityHost.registerPrefab ("sobj_cube", sobj ("Untagged"));
 		UnityHost.registerPrefab ("sobj_cylinder", sobj ("FS_CO_CYLI"));
 		UnityHost.registerPrefab ("sobj_sphere", sobj ("Untagged"));
-		UnityHost.registerPrefab ("block", g => g.AddComponent<BlockUpdate> ());
+		UnityHost.registerPrefab ("block", g => {
+			g.AddComponent<Rigidbody> ();
+			g.AddComponent<BlockUpdate> ();
+		});
 		SceneManager.LoadScene ("game_menu");
 		frames (12);
 		return screen ();
@@ -208,10 +211,12 @@ public static class Game
 			s.Append ("[" + listed.Count + "] " + path + (spinner ? " '" + spinner.labelName.text + "' spin " + spinner.RotateSpeed.ToString ("0") : "")
 				+ " at " + t.position + " velocity " + body.velocity + "\n");
 			PhotonView view = t.GetComponent<PhotonView> ();
-			foreach (object[] sent in view.sent) {
-				if ((Vector3)sent[0] != Vector3.zero) s.Append ("    sent push " + sent[0] + "\n");
+			if (view) {
+				foreach (object[] sent in view.sent) {
+					if ((Vector3)sent[0] != Vector3.zero) s.Append ("    sent push " + sent[0] + "\n");
+				}
+				view.sent.Clear ();
 			}
-			view.sent.Clear ();
 			return;
 		}
 		if (text) {
