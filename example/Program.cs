@@ -52,8 +52,8 @@ public static class Game
 	{
 		try {
 			return command (line.Split (' ', System.StringSplitOptions.RemoveEmptyEntries), line) + screen ();
-		} catch (System.Exception e) when (e is System.FormatException || e is System.IndexOutOfRangeException || e is KeyNotFoundException) {
-			return "can't do that: " + e.Message + "\n" + help;
+		} catch (System.Exception e) when (e is System.FormatException || e is System.IndexOutOfRangeException || e is KeyNotFoundException || e is TargetInvocationException) {
+			return "can't do that: " + (e.InnerException ?? e).Message + "\n" + help;
 		}
 	}
 
@@ -170,7 +170,7 @@ public static class Game
 
 	static GameObject target (string path)
 	{
-		GameObject g = path == "me" ? Camera.main.GetComponent<CameraFollow> ().mainObj : int.TryParse (path, out int n) && n > 0 && n <= listed.Count ? listed[n - 1] : GameObject.Find (path);
+		GameObject g = path == "me" ? Camera.main.GetComponent<CameraFollow> ()?.mainObj : int.TryParse (path, out int n) && n > 0 && n <= listed.Count ? listed[n - 1] : GameObject.Find (path);
 		return g ? g : throw new KeyNotFoundException ("nothing is at " + path);
 	}
 

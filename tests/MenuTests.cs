@@ -17,6 +17,7 @@ public class MenuTests
 		Assert.Contains ("Ad: banner hidden", s);
 		Assert.Contains ("Google Play Games: sign-in tried", s);
 		Assert.Contains ("/menu_canvas/button_sound: icons_4", s);
+		Assert.StartsWith ("can't do that: nothing is at me", Game.run ("move me 0 0 0"));
 		Quaternion turn = GameObject.Find ("/menu_spinner").transform.rotation;
 		Game.run ("click startTrain");
 		s = Game.run ("click exitGameTrain");

@@ -132,6 +132,7 @@ public class OnlineTests
 		Assert.Contains ("sounds: audio_05\n", Game.run ("move me 0 -2 0"));
 		Assert.DoesNotContain ("panel_win", Game.run ("wait 1.5"));
 		Assert.Contains ("/fs_canvas/panel_win\n", Game.run ("wait 0.6"));
+		Assert.StartsWith ("can't do that: ", Game.run ("click closeHelp"));
 	}
 
 	[Fact]
