@@ -70,41 +70,40 @@ internal class ColorHSV
 		float sectorPos = h / 60f;
 		int sector = (int)Mathf.Floor (sectorPos);
 		float fraction = sectorPos - sector;
-		float value = v;
-		float p = value * (1f - s);
-		float q = value * (1f - s * fraction);
-		float t = value * (1f - s * (1f - fraction));
+		float p = v * (1f - s);
+		float q = v * (1f - s * fraction);
+		float t = v * (1f - s * (1f - fraction));
 
 		Color result = new Color (0f, 0f, 0f, a);
 
 		switch (sector) {
 		case 0:
-			result.r = value;
+			result.r = v;
 			result.g = t;
 			result.b = p;
 			break;
 		case 1:
 			result.r = q;
-			result.g = value;
+			result.g = v;
 			result.b = p;
 			break;
 		case 2:
 			result.r = p;
-			result.g = value;
+			result.g = v;
 			result.b = t;
 			break;
 		case 3:
 			result.r = p;
 			result.g = q;
-			result.b = value;
+			result.b = v;
 			break;
 		case 4:
 			result.r = t;
 			result.g = p;
-			result.b = value;
+			result.b = v;
 			break;
 		default:
-			result.r = value;
+			result.r = v;
 			result.g = p;
 			result.b = q;
 			break;
