@@ -29,7 +29,7 @@ public class SobjNet : Photon.PunBehaviour {
 	
 	public override void OnPhotonInstantiate(PhotonMessageInfo info) {
 		float scale = (float)photonView.instantiationData[0];
-		float colorHelp = (float)photonView.instantiationData[1];
+		float hue = (float)photonView.instantiationData[1];
 		
 		// asset scale
 		if (gameObject.tag == "FS_CO_CYLI") {
@@ -39,7 +39,7 @@ public class SobjNet : Photon.PunBehaviour {
 		}
 		
 		// material color
-		Color newColor = ColorHSV.GetRandomColor(colorHelp, 0.8392157f, 0.8f);
+		Color newColor = ColorHSV.GetRandomColor(hue, 0.8392157f, 0.8f);
 		MeshRenderer mRender = gameObject.GetComponent<MeshRenderer>();
 		mRender.material.color = newColor;
 	
